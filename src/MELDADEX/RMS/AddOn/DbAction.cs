@@ -118,7 +118,7 @@ namespace MELDADEX.RMS.AddOn
 							}
 							str.Remove(0, str.Length);
 						}
-						else if (cmdLine.Length > 1 && cmdLine.Substring(0, 2).CompareTo("--") != 0)
+						else if (cmdLine.Trim().Length > 0 && !cmdLine.StartsWith("--"))
 						{
 							if (str.Length != 0)
 								str.Append(" ");
