@@ -46,6 +46,7 @@ namespace MELDADEX.RMS.AddOn.Tests
 		{
 			return new AppDb(42, "Test", 1.1,
 				new AppDb.AppDbAction(DbActionEnum.Install, 1.1, "-- the add-on's table\nCREATE TABLE RR_Test (\n\tID int NOT NULL\n)\nGO\n"),
+				new AppDb.AppDbAction(DbActionEnum.Upgrade, 1.1, "ALTER TABLE RR_Test ADD Note nvarchar(10) NULL\nGO\n"),
 				new AppDb.AppDbAction(DbActionEnum.Fix, 1.1, "INSERT INTO RR_Test (ID) VALUES (1)\nGO\n"),
 				new AppDb.AppDbAction(DbActionEnum.Remove, 0, "DROP TABLE RR_Test\nGO\n"),
 				new AppDb.AppDbAction(DbActionEnum.Delete, 0, "DROP TABLE RR_Test\nGO\n"));

@@ -7,7 +7,7 @@ export MONO_IOMAP=all PATH="$PWD/stubs/tlbimp:$PATH"
 stubs/SqlServer/start.sh || exit 1
 dotnet build -nologo -v q tests/MELDADEX.RMS.AddOn.Tests.csproj || exit 1
 runner=${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
-xvfb-run -a mono "$runner" tests/bin/Debug/net48/MELDADEX.RMS.AddOn.Tests.dll -parallel none | tee /tmp/xunit.log
+timeout 1200 xvfb-run -a mono "$runner" tests/bin/Debug/net48/MELDADEX.RMS.AddOn.Tests.dll -parallel none | tee /tmp/xunit.log
 rc=${PIPESTATUS[0]}
 summary=$(grep -o 'Total: [0-9]*, Errors: [0-9]*, Failed: [0-9]*, Skipped: [0-9]*' /tmp/xunit.log | tail -1 | tr -dc '0-9 ')
 if [ -z "$summary" ]; then echo "0 passed, 1 failed"; exit 1; fi
