@@ -17,8 +17,8 @@ namespace Example
 		static AppDb CreateAppDb()
 		{
 			return new AppDb(1001, AppName, 1.1,
-				new AppDb.AppDbAction(DbActionEnum.Install, 1.1, "CREATE TABLE RR_Example (\n\tID int NOT NULL PRIMARY KEY,\n\tName nvarchar(50) NULL,\n\tNote nvarchar(100) NULL\n)\nGO\n"),
-				new AppDb.AppDbAction(DbActionEnum.Upgrade, 1.1, "-- 1.0 had no Note\nALTER TABLE RR_Example ADD Note nvarchar(100) NULL\nGO\n"),
+				new AppDb.AppDbAction(DbActionEnum.Install, 1.0, "CREATE TABLE RR_Example (\n\tID int NOT NULL PRIMARY KEY,\n\tName nvarchar(50) NULL\n)\nGO\n"),
+				new AppDb.AppDbAction(DbActionEnum.Upgrade, 1.1, "-- 1.1 adds a note\nALTER TABLE RR_Example ADD Note nvarchar(100) NULL\nGO\n"),
 				new AppDb.AppDbAction(DbActionEnum.Fix, 1.1, "UPDATE RR_Example SET Note = '' WHERE Note IS NULL\nGO\n"),
 				new AppDb.AppDbAction(DbActionEnum.Remove, 0, "DROP TABLE RR_Example\nGO\n"));
 		}
