@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using MELDADEX.RMS.AddOn;
 using MELDADEX.RMSPOP.Common;
 using Xunit;
@@ -61,19 +63,27 @@ namespace MELDADEX.RMS.AddOn.Tests
 		}
 
 		[Fact]
-		public void PublishInFileModeWritesTheError()
+		public void PublishWritesByMode()
 		{
 			string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Retail Realm", "Error.log");
-			ExceptionMng.Mode = ExceptionModeEnum.File;
+			File.Delete(log);
 			try
 			{
-				ExceptionMng.Publish(new Exception("published by the test"));
+				ExceptionMng.Publish(new Exception("not published"));
+				ExceptionMng.Mode = ExceptionModeEnum.File;
+				ExceptionMng.Publish(new Exception("published to the file"));
+				ExceptionMng.Mode = ExceptionModeEnum.EventLog;
+				ExceptionMng.Publish(new Exception("published to the event log"));
 			}
 			finally
 			{
 				ExceptionMng.Mode = ExceptionModeEnum.None;
 			}
-			Assert.Contains("published by the test", File.ReadAllText(log));
+			string text = File.ReadAllText(log);
+			Assert.Contains("published to the file", text);
+			Assert.DoesNotContain("not published", text);
+			Assert.DoesNotContain("event log", text);
+			Assert.Contains(new EventLog("Application").Entries.Cast<EventLogEntry>(), e => e.Message.Contains("published to the event log"));
 		}
 	}
 }

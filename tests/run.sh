@@ -3,7 +3,7 @@
 # stand-in, and runs the tests under mono on a virtual display. Ends with "N passed, N failed".
 cd "$(dirname "$0")/.."
 export RMS_DATABASE=rms_test RMS_USER=rms_test RMS_PASSWORD=rms_test RMS_FRESH=1
-export MONO_IOMAP=all PATH="$PWD/stubs/tlbimp:$PATH"
+export MONO_EVENTLOG_TYPE=local:/tmp/rms-test-eventlog MONO_IOMAP=all PATH="$PWD/stubs/tlbimp:$PATH"
 stubs/SqlServer/start.sh || exit 1
 dotnet build -nologo -v q tests/MELDADEX.RMS.AddOn.Tests.csproj || exit 1
 runner=${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
