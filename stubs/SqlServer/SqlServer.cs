@@ -381,10 +381,10 @@ class TdsSession
 					{
 						if (reader.FieldCount > 0)
 						{
-							ColumnMetadata(reader);
+							byte[] kinds = ColumnMetadata(reader);
 							long rows = 0;
 							for (; reader.Read(); rows++)
-								Row(reader);
+								Row(reader, kinds);
 							Done(DONE_MORE | DONE_COUNT, rows);
 						}
 					}
@@ -412,15 +412,17 @@ class TdsSession
 		return 0xE7;
 	}
 
-	void ColumnMetadata(MySqlDataReader reader)
+	// Writes the columns' metadata and gives back each column's kind for its rows.
+	byte[] ColumnMetadata(MySqlDataReader reader)
 	{
+		byte[] kinds = new byte[reader.FieldCount];
 		_w.Write((byte)0x81);
 		_w.Write((ushort)reader.FieldCount);
 		for (int i = 0; i < reader.FieldCount; i++)
 		{
 			_w.Write(0);               // user type
 			_w.Write((ushort)0x0001);  // nullable
-			byte kind = Kind(reader.GetFieldType(i));
+			byte kind = kinds[i] = Kind(reader.GetFieldType(i));
 			if (kind == 0xE7)
 			{
 				_w.Write((byte)0xE7);
@@ -434,14 +436,15 @@ class TdsSession
 			}
 			_w.Write(BVarChar(reader.GetName(i)));
 		}
+		return kinds;
 	}
 
-	void Row(MySqlDataReader reader)
+	void Row(MySqlDataReader reader, byte[] kinds)
 	{
 		_w.Write((byte)0xD1);
 		for (int i = 0; i < reader.FieldCount; i++)
 		{
-			byte kind = Kind(reader.GetFieldType(i));
+			byte kind = kinds[i];
 			bool isNull = reader.IsDBNull(i);
 			if (kind == 0xE7)
 			{
