@@ -41,6 +41,17 @@ namespace MELDADEX.RMS.AddOn.Tests
 			Assert.True(RegistryValue.RemoveHook(hook));
 			RegistryValue.CheckHookExists(hook, out path, out index, out exists);
 			Assert.False(exists);
+
+			// With both slots taken, a third hook takes neither of them.
+			Hook other = new Hook();
+			other.ObjectName = "Other.Hook";
+			Hook third = new Hook();
+			third.ObjectName = "Third.Hook";
+			RegistryValue.AddHook(hook);
+			RegistryValue.AddHook(other);
+			RegistryValue.AddHook(third);
+			RegistryValue.CheckHookExists(other, out path, out index, out exists);
+			Assert.True(exists);
 		}
 
 		static string Store(bool withRules)

@@ -45,6 +45,7 @@ namespace MELDADEX.RMS.AddOn
             // An empty string comes back only for an empty value name or a missing key. A missing
             // value gives null, and non-string data makes the cast throw.
             retVal = (string)LocalMachineRegistry.GetValue(strValue); 
+            LocalMachineRegistry.Close();
             return retVal;
 
         }
@@ -60,6 +61,7 @@ namespace MELDADEX.RMS.AddOn
             // The key must already exist, because it is not created here.
             LocalMachineRegistry = Registry.LocalMachine.OpenSubKey(Key, true);
             LocalMachineRegistry.SetValue(strValue, strData);
+            LocalMachineRegistry.Close();
         }
 
         #region Method
@@ -140,9 +142,8 @@ namespace MELDADEX.RMS.AddOn
                     }
                     else
                     {
-                        // Index -1 means no match and no free slot. Nothing is written, yet true
-                        // is returned.
-                        return true;
+                        // Index -1 means no match and no free slot. Nothing is written.
+                        return false;
                     }
                 }
                 return blFlag;
@@ -241,9 +242,10 @@ namespace MELDADEX.RMS.AddOn
  
                 #endregion
                 
-                // Reached when the list ends with no match and no empty slot. The path and Index
-                // then still hold the last subkey seen.
-                return true;
+                // Reached when the list ends with no match and no empty slot.
+                Index = -1;
+                strLocatedKeyPath = "";
+                return false;
             }
         #endregion
     }
