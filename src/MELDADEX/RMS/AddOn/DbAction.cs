@@ -138,6 +138,10 @@ namespace MELDADEX.RMS.AddOn
 			{
 				throw ex;
 			}
+			finally
+			{
+				sr.Close();
+			}
 		}
 
 		/// <summary>
@@ -148,6 +152,7 @@ namespace MELDADEX.RMS.AddOn
 			SqlConnection cnn = new SqlConnection(constring);
 			cnn.Open();
 
+			using (cnn)
 			using (SqlTransaction tran = cnn.BeginTransaction())
 			{
 				try
@@ -173,6 +178,7 @@ namespace MELDADEX.RMS.AddOn
 			SqlConnection cnn = new SqlConnection(constring);
 			cnn.Open();
 
+			using (cnn)
 			using (SqlTransaction tran = cnn.BeginTransaction())
 			{
 				try
