@@ -30,33 +30,33 @@ namespace MELDADEX.RMS.AddOn
 				item.DbType = session.Store.Type;
 			}
 
-			DataAccess cn = new DataAccess(session.ConnectionString);
-			int minor = 1;
+			DataAccess da = new DataAccess(session.ConnectionString);
+			int passes = 1;
 
-			// minor starts at 1, so there is a single pass. After an interactive upgrade it
+			// passes starts at 1, so there is a single pass. After an interactive upgrade it
 			// becomes 2, and a second pass re-reads every version.
-			for(int ver = 0; ver < minor; ver++)
+			for(int pass = 0; pass < passes; pass++)
 			{
 				for(int i = 0; i < list.Length; i++)
 				{
 					AppDb db = list[i];
-					cn.GetCurrentDbVersion(db);
+					da.GetCurrentDbVersion(db);
 					if (db.AppVersion != db.DbVersion)
 					{
 						// In silent mode, or on the recheck pass, any remaining mismatch throws
 						// instead of opening the form.
-						if (silent || ver > 0)
+						if (silent || pass > 0)
 							throw new Exception(string.Format("{0} Database has to be version {1} not {2}.", db.AppName, db.AppVersion, db.DbVersion));
 
-						minor = 2;
+						passes = 2;
 						// 0.0 means nothing is installed yet. The admin form opens without an
 						// error message.
 						if (db.DbVersion != 0.0)
 							AppConstants.ShowError(string.Format("{0} Database has to be version {1} not {2}.", db.AppName, db.AppVersion, db.DbVersion));
 
-						// The index of the mismatching entry is passed as the form's minor
-						// argument.
-						ShowForm(session.ConnectionParam, list, i, cn, session);
+						// The index of the mismatching entry is passed as the form's selected
+						// index.
+						ShowForm(session.ConnectionParam, list, i, da, session);
 					}
 				}
 			}
@@ -76,8 +76,8 @@ namespace MELDADEX.RMS.AddOn
 					item.DbType = session.Store.Type;
 				}
 
-				DataAccess cn = new DataAccess(session.ConnectionString);
-				result = ShowForm(session.ConnectionParam, list, 0, cn, session);
+				DataAccess da = new DataAccess(session.ConnectionString);
+				result = ShowForm(session.ConnectionParam, list, 0, da, session);
 			}
 			catch (Exception ex)
 			{
@@ -113,10 +113,10 @@ namespace MELDADEX.RMS.AddOn
 		/// <summary>
 		/// ShowForm
 		/// </summary>
-		private static bool ShowForm(dbConnection cn, AppDb[] list, int minor, DataAccess cp, SessionRMS currentSession)
+		private static bool ShowForm(dbConnection cn, AppDb[] list, int index, DataAccess da, SessionRMS currentSession)
 		{
 			frmAdmin frm = new frmAdmin(currentSession);
-            bool load = frm.LoadForm(cn, list, minor, cp);
+            bool load = frm.LoadForm(cn, list, index, da);
 			bool result = false;
 			// Executed is read only when the form loaded. Otherwise the result is false.
 			if (load)

@@ -53,11 +53,11 @@ namespace MELDADEX.RMS.AddOn
 		private System.ComponentModel.Container components = null;
 		private AppDb[] _list = null ; 
 
-		public frmAdmin(MELDADEX.RMSPOP.Common.SessionRMS ObjsesssionRMS)
+		public frmAdmin(MELDADEX.RMSPOP.Common.SessionRMS sessionRMS)
 		{
 			this.InitializeComponent();
 
-			this._sessionRMS = ObjsesssionRMS;
+			this._sessionRMS = sessionRMS;
 		}
 
 		protected override void Dispose( bool disposing )
@@ -450,19 +450,19 @@ namespace MELDADEX.RMS.AddOn
 					if ( resTest ) 
 					{
 						// Cargamos el RRSessionRRS
-						SessionRMS _sessionRMS = new SessionRMS( _dbConn );
+						SessionRMS session = new SessionRMS( _dbConn );
 
 						// Cargamos las variables de sesion
-						MELDADEX.RMSPOP.DB.DataAccess.InitSession(_sessionRMS);
+						MELDADEX.RMSPOP.DB.DataAccess.InitSession(session);
 
 						foreach ( AppDb _appDB in _list )
 						{
 							// Every add-on gets the store type before any version is read.
-							_appDB.DbType = _sessionRMS.Store.Type ;
+							_appDB.DbType = session.Store.Type ;
 						}
 
 						// Data Access
-						_da = new DataAccess ( _sessionRMS.ConnectionString );
+						_da = new DataAccess ( session.ConnectionString );
 
 						// Cargamos la version
 						_loadInfo(_list[cmbApp.SelectedIndex]) ;
