@@ -41,17 +41,17 @@ namespace MELDADEX.RMS.AddOn
 		/// folder if it is missing. ".ini" is added only when the name has no extension, so "Store"
 		/// becomes Store.ini and "Store.cfg" is kept as is.
 		/// </summary>
-		private static string getAppConfigName(string a)
+		private static string getAppConfigPath(string appName)
 		{
-			string p = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-			if (!System.IO.Directory.Exists(System.IO.Path.Combine(p, "Retail Realm")))
+			string folder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+			if (!System.IO.Directory.Exists(System.IO.Path.Combine(folder, "Retail Realm")))
 			{
-				p = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(p, "Retail Realm")).FullName;
+				folder = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "Retail Realm")).FullName;
 			}
 			else
-				p = System.IO.Path.Combine(p, "Retail Realm");
-			string f = !System.IO.Path.HasExtension(a) ? a + ".ini" : a;
-			return System.IO.Path.Combine(p, f);
+				folder = System.IO.Path.Combine(folder, "Retail Realm");
+			string fileName = !System.IO.Path.HasExtension(appName) ? appName + ".ini" : appName;
+			return System.IO.Path.Combine(folder, fileName);
 		}
 
 		/// <summary>
@@ -61,7 +61,7 @@ namespace MELDADEX.RMS.AddOn
 		{
 			// The file in the assembly folder is only the fallback. A per-user file, once it
 			// exists, always takes precedence.
-			string appEXEConfigPath = getAppConfigName(appName);
+			string userConfigPath = getAppConfigPath(appName);
 			string configPath = GetFilePath(appName);
 
 			RmsAppConfig result = new RmsAppConfig();
@@ -69,8 +69,8 @@ namespace MELDADEX.RMS.AddOn
 			// Fields read before the failure keep their values.
 			try
 			{
-				if (File.Exists(appEXEConfigPath))
-					configPath = appEXEConfigPath;
+				if (File.Exists(userConfigPath))
+					configPath = userConfigPath;
 
 				Hashtable config = RMSPOP.Common.ConfigFile.Read(configPath);
 
@@ -95,7 +95,7 @@ namespace MELDADEX.RMS.AddOn
 			// Writes always go to the per-user file, so the next ReadConfig picks them up instead
 			// of the assembly-folder file. The password is stored encrypted and decrypted again on
 			// read.
-			string path = getAppConfigName(appName);
+			string path = getAppConfigPath(appName);
 			Hashtable config = new Hashtable();
 			config.Add("DB_Server", _config.Database.Server);
 			config.Add("DB_Name", _config.Database.Database);
