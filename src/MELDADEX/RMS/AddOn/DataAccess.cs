@@ -77,10 +77,9 @@ namespace MELDADEX.RMS.AddOn
 		/// </summary>
 		private object getValue(int AppID, int ID)
 		{
-			object v = SqlHelper.ExecuteScalar(m_ConnectionString, CommandType.Text, _SQL_GETVALUE,
+			return SqlHelper.ExecuteScalar(m_ConnectionString, CommandType.Text, _SQL_GETVALUE,
 				new SqlParameter("@AppID", AppID),
 				new SqlParameter("@ID", ID));
-			return v;
 		}
 
 		private object setValue(int AppID, int ID, string Value, SqlTransaction tran)

@@ -43,8 +43,7 @@ namespace MELDADEX.RMS.AddOn
 						DbAction.ExecuteScript(dba.Command, tran);
 						db.AfterProcessScript(dba, tran);
 
-						DbActionEnum action = dba.Action;
-						if (action == DbActionEnum.Delete)
+						if (dba.Action == DbActionEnum.Delete)
 						{
 							da.DeleteApplication(db, tran);
 						}

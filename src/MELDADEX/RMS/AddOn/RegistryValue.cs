@@ -71,7 +71,6 @@ namespace MELDADEX.RMS.AddOn
             /// </summary>
             public static bool CopyHookDataToKey(string  strKeyPath, Hook objHook)            
             {
-                bool blFlag = false;
                 RegistryKey objHookPathKey = Registry.LocalMachine.OpenSubKey(strKeyPath, true);
                 objHookPathKey.SetValue(strCAPTION, objHook.Caption);
                 objHookPathKey.SetValue(strDESCRIPTION, objHook.Description);
@@ -79,14 +78,11 @@ namespace MELDADEX.RMS.AddOn
                 objHookPathKey.SetValue(strHOOKTYPE , Convert.ToInt16(objHook.HookType));
                 objHookPathKey.SetValue(strPARAMETER,objHook.Parameter);
                 objHookPathKey.Close();
-                blFlag = true;
-                return blFlag;
+                return true;
             }
 
             public static bool AddHookAtThisLocation(string strKeyPath, Hook objHook, Int16 Index)
             {
-                bool blFlag = false;
-
                 //Can't copy information of this hook, return flag
                 if (CopyHookDataToKey(strKeyPath, objHook) == false)
                 {
@@ -107,8 +103,7 @@ namespace MELDADEX.RMS.AddOn
                 }
 
                 objHookPathKey.Close();
-                blFlag = true;
-                return blFlag;
+                return true;
             }
 
             public  static bool AddHook(Hook objHook)
@@ -179,7 +174,7 @@ namespace MELDADEX.RMS.AddOn
             
         #endregion
 
-        #region MyRegion
+        #region Search
             /// <summary>
             /// Index is the position in GetSubKeyNames order, not a number read from the subkey
             /// name. Returns false only when it gives up, and FlagExists tells whether the hook was
@@ -207,7 +202,7 @@ namespace MELDADEX.RMS.AddOn
                 Index = 0;
                 for (Int16 i = 0; i < strHookList.Length; i++)
                 {
-                    strLocatedKeyPath = strHOOKPATH + "\\" + strHookList[i].ToString();                    
+                    strLocatedKeyPath = strHOOKPATH + "\\" + strHookList[i];                    
                     Index = i;
                     objRegistryHookKey = Registry.LocalMachine.OpenSubKey(strLocatedKeyPath);
                     
